@@ -41,8 +41,9 @@ public static class InstallUtil
                 }
                 else
                 {
-                    states[type.FullName] = new Hashtable();
-                    installer.Install((IDictionary)states[type.FullName]);
+                    Hashtable state = new Hashtable();
+                    states[type.FullName] = state;
+                    installer.Install(state);
                 }
             }
             if (uninstall)
