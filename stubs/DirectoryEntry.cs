@@ -1,10 +1,11 @@
 // Stands in for IIS's ADSI provider, which this machine lacks: each call on the web server is
 // appended as a line to w3svc.log in the temp folder.
+using System.ComponentModel;
 using System.IO;
 
 namespace System.DirectoryServices
 {
-    public class DirectoryEntry
+    public class DirectoryEntry : Component
     {
         private string path;
 

@@ -24,9 +24,11 @@ namespace WebServiceSetupActions
             // not roll back the install.
             try
             {
-                DirectoryEntry entry = new DirectoryEntry("IIS://localhost/w3svc");
-                object[] paramss = new object[] { extensionFile, true, "SYDARA", true, "Bravira Web Service" };
-                entry.Invoke("AddExtensionFile", paramss);
+                using (DirectoryEntry entry = new DirectoryEntry("IIS://localhost/w3svc"))
+                {
+                    object[] paramss = new object[] { extensionFile, true, "SYDARA", true, "Bravira Web Service" };
+                    entry.Invoke("AddExtensionFile", paramss);
+                }
             }
             catch(Exception ex)
             {
@@ -39,9 +41,11 @@ namespace WebServiceSetupActions
         {
             try
             {
-                DirectoryEntry entry = new DirectoryEntry("IIS://localhost/w3svc");
-                object[] paramss = new object[] { extensionFile };
-                entry.Invoke("DeleteExtensionFileRecord", paramss);
+                using (DirectoryEntry entry = new DirectoryEntry("IIS://localhost/w3svc"))
+                {
+                    object[] paramss = new object[] { extensionFile };
+                    entry.Invoke("DeleteExtensionFileRecord", paramss);
+                }
             }
             catch(Exception ex)
             {
@@ -64,8 +68,10 @@ namespace WebServiceSetupActions
                     arguments);
                 psi.CreateNoWindow = true;
                 psi.UseShellExecute = false;
-                Process proc = Process.Start(psi);
-                proc.WaitForExit();
+                using (Process proc = Process.Start(psi))
+                {
+                    proc.WaitForExit();
+                }
             }
             catch(Exception ex)
             {
