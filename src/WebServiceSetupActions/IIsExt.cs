@@ -26,8 +26,7 @@ namespace WebServiceSetupActions
             {
                 using (DirectoryEntry entry = new DirectoryEntry("IIS://localhost/w3svc"))
                 {
-                    object[] paramss = new object[] { extensionFile, true, "SYDARA", true, "Bravira Web Service" };
-                    entry.Invoke("AddExtensionFile", paramss);
+                    entry.Invoke("AddExtensionFile", extensionFile, true, "SYDARA", true, "Bravira Web Service");
                 }
             }
             catch(Exception ex)
@@ -43,8 +42,7 @@ namespace WebServiceSetupActions
             {
                 using (DirectoryEntry entry = new DirectoryEntry("IIS://localhost/w3svc"))
                 {
-                    object[] paramss = new object[] { extensionFile };
-                    entry.Invoke("DeleteExtensionFileRecord", paramss);
+                    entry.Invoke("DeleteExtensionFileRecord", extensionFile);
                 }
             }
             catch(Exception ex)
